@@ -14,7 +14,7 @@ namespace Series
             int tempoInicio = 4;
             int tamanhoSazonalidade = 6;
             string pathFile = @"D:\Usuario\Projetos_Visual_Studio_2012\SeriesTemporais\SeriesTemporais\Files\Dados2.xlsx";
-            global::SeriesTemporais.LeituraPlanilha l = new global::SeriesTemporais.LeituraPlanilha(pathFile, 1);
+            global::SeriesTemporais.LeituraPlanilha l = new global::SeriesTemporais.LeituraPlanilha(pathFile, 2);
             List<List<double>> lista = l.valoresTreinamentoSerieTemporal;
             List<double> valores = new List<double>();
             foreach (List<double> item in lista)
@@ -49,7 +49,10 @@ namespace Series
             else
             {
                 if (t == 0)
+                {
+                    TrendLevel.Add(V[0]);
                     return V[0];
+                }
                 else
                     return S(V, t, a, b);
             }
@@ -64,7 +67,10 @@ namespace Series
                 // The initial slope uses the first difference, so the series needs at least 2
                 // values.
                 if (t == 0)
+                {
+                    TrendSlope.Add(V[1] - V[0]);
                     return V[1] - V[0];
+                }
                 else
                     return T(V, t, a, b);
             }
@@ -200,10 +206,9 @@ namespace Series
                 return SeasonalFlatting[t];
             else
             {
-                // Any index up to l, including l itself, is filled from the first-season factors.
-                // The first call builds all l factors at once and then returns index t from the
-                // freshly filled list.
-                if (t <= l)
+                // Indices below l are filled from the first-season factors. The first call builds
+                // all l factors at once and then returns index t from the freshly filled list.
+                if (t < l)
                     return ValorInicialSeasonalFlatting(V, l, t, modelo);
                 else
                     return I(V, t, l, a, b, c, modelo);
@@ -674,6 +679,12 @@ namespace Series
             // Sums from t = 1, then divides the ratio by Count as well.
             ARV = numerador / denominador / reais.Count;
             return ARV;
+        }
+
+        [STAThread]
+        static void Main()
+        {
+            SeriesTemporais s = new SeriesTemporais();
         }
     }
 }
