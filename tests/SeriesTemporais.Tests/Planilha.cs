@@ -49,7 +49,28 @@ namespace SeriesTemporais.Tests
             }
             string caminho = Path.Combine(Path.GetTempPath(), "Dados_1-" + Guid.NewGuid() + ".xlsx");
             Escrever(caminho, linhas);
+            AppDomain.CurrentDomain.ProcessExit += (origem, evento) => File.Delete(caminho);
             return caminho;
+        }
+
+        /// <summary>
+        /// Executa a ação com uma pasta temporária nova como pasta de trabalho e devolve a pasta.
+        /// </summary>
+        public static string NaPastaTemporaria(Action acao)
+        {
+            string pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string anterior = Environment.CurrentDirectory;
+            Directory.CreateDirectory(pasta);
+            Environment.CurrentDirectory = pasta;
+            try
+            {
+                acao();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = anterior;
+            }
+            return pasta;
         }
 
         public static void Escrever(string caminho, IEnumerable<double[]> linhas)

@@ -37,21 +37,13 @@ namespace SeriesTemporais.Tests
         [Fact]
         public void ConstrutorEscreveAsPrevisoesEOsGraficosDeCadaModelo()
         {
-            string pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            string anterior = Environment.CurrentDirectory;
-            Directory.CreateDirectory(pasta);
-            Environment.CurrentDirectory = pasta;
-            try
+            string pasta = Planilha.NaPastaTemporaria(() =>
             {
                 // Arquivo 2 com o nome que o programa abre: 14 amostras de treinamento
                 Planilha.Escrever(@"D:\Usuario\Projetos_Visual_Studio_2012\SeriesTemporais\SeriesTemporais\Files\Dados2.xlsx",
                     Enumerable.Range(0, 17).Select(i => new double[] { i, 5 + i % 3, 20, 10 + 5 * (i % 4) + i }));
                 Activator.CreateInstance(tipo);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = anterior;
-            }
+            });
 
             foreach (string modelo in new[] { "Simples", "Linear", "Sazonal Multiplicativo", "Sazonal Aditivo" })
             {
