@@ -56,7 +56,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Legend
     {
-        public string Name { get; set; }
         public string Title { get; set; }
         public StringAlignment Alignment { get; set; }
         public Docking Docking { get; set; } = Docking.Right;
@@ -66,7 +65,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
     {
         public Legend Add(string name)
         {
-            Legend legenda = new Legend { Name = name };
+            Legend legenda = new Legend();
             Add(legenda);
             return legenda;
         }
@@ -86,7 +85,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Series
     {
-        public string Name { get; set; }
         public SeriesChartType ChartType { get; set; }
         public string LegendText { get; set; }
         public bool IsVisibleInLegend { get; set; } = true;
@@ -97,7 +95,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
     {
         public Series Add(string name)
         {
-            Series serie = new Series { Name = name, LegendText = name };
+            Series serie = new Series { LegendText = name };
             Add(serie);
             return serie;
         }
