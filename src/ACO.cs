@@ -276,8 +276,8 @@ namespace SeriesTemporais
             //Normalizar o Feromonio
             for (int i = 0; i < numeroSolucoes; i++)
             {
-                // Normalizing makes the weights sum to 1, so the roulette's cumulative array ends
-                // at 1.
+                // Normalizing makes the weights sum to 1, up to rounding. The roulette draws within
+                // the sum its cumulative array ends at.
                 solucoes[i].feromonio = solucoes[i].feromonio / somatorio;
             }
         }
@@ -294,7 +294,7 @@ namespace SeriesTemporais
             }
 
             //Escolhe o passeio das formigas
-            double escolha = random.NextDouble();
+            double escolha = random.NextDouble() * indicesAcumulativos[numeroSolucoes];
 
             //Escolher a proxima solucao
             for (int i = 0; i < indicesAcumulativos.Length - 1; i++)

@@ -226,14 +226,14 @@ namespace SeriesTemporais
             for (int i = 1; i < reais.Count; i++)
             {
                 double prev = previstos[i];
-                double prevAntigo = previstos[i - 1];
 
                 double real = reais[i];
+                double realAntigo = reais[i - 1];
 
                 // This is the ratio of the squared prediction error to the squared step between
-                // consecutive predictions, starting from the second row.
+                // consecutive real values, starting from the second row.
                 somaReais += Math.Pow(real - prev, 2);
-                somaPrevistos += Math.Pow(prev - prevAntigo, 2);
+                somaPrevistos += Math.Pow(real - realAntigo, 2);
             }
 
 
@@ -246,7 +246,7 @@ namespace SeriesTemporais
             double somaReais = 0;
             double media = GetMedia(reais);
 
-            for (int i = 1; i < reais.Count; i++)
+            for (int i = 0; i < reais.Count; i++)
             {
                 double prev = previstos[i];
                 double real = reais[i];

@@ -52,8 +52,9 @@ namespace SeriesTemporais
                     int contadorRegistrosAvaliacao = 0;
 
                     // Rows before index j are skipped. Each sample is the mean of k consecutive
-                    // rows, with columns 1 and 4 each divided by 1000.
-                    for (int i = j; i < totalRegistros; i += k)
+                    // rows, with columns 1 and 4 each divided by 1000; a last group of fewer than
+                    // k rows is left out.
+                    for (int i = j; i + k <= totalRegistros; i += k)
                     {
                         double vento = 0;
                         double horas = 0;

@@ -64,10 +64,10 @@ namespace SeriesTemporais
 
             this.minX = this.funcaoObjetivo.min;
             this.maxX = this.funcaoObjetivo.max;
-            // The velocity bounds are symmetric and use only maxX. Example: maxX 25 gives
-            // velocities in [-25, 25].
-            this.minV = -1 * maxX;
-            this.maxV = maxX;
+            // The velocity bounds are symmetric, half the width of the search range. Example: minX
+            // -25 and maxX 25 give velocities in [-25, 25].
+            this.minV = -1 * (maxX - minX) / 2;
+            this.maxV = (maxX - minX) / 2;
 
             criarProblema();
         }

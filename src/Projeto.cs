@@ -597,6 +597,12 @@ namespace SeriesTemporais
             graficoErroAlgoritmo.Visible = true;
 
             graficoErroAlgoritmo.SaveImage(algoritmo + ".png", ChartImageFormat.Png);
+
+            // Release the chart and its fonts once the image is saved.
+            graficoErroAlgoritmo.Titles[0].Font.Dispose();
+            graficoErroAlgoritmo.ChartAreas[0].AxisX.TitleFont.Dispose();
+            graficoErroAlgoritmo.ChartAreas[0].AxisY.TitleFont.Dispose();
+            graficoErroAlgoritmo.Dispose();
         }
 
         /// <summary>
@@ -659,6 +665,12 @@ namespace SeriesTemporais
             // The title contains the iteration limit, so each of the 100 charts gets its own file
             // name.
             graficoConvergenciaAlgoritmo.SaveImage(titulo + ".png", ChartImageFormat.Png);
+
+            // Release the chart and its fonts once the image is saved.
+            graficoConvergenciaAlgoritmo.Titles[0].Font.Dispose();
+            graficoConvergenciaAlgoritmo.ChartAreas[0].AxisX.TitleFont.Dispose();
+            graficoConvergenciaAlgoritmo.ChartAreas[0].AxisY.TitleFont.Dispose();
+            graficoConvergenciaAlgoritmo.Dispose();
         }
 
         /// <summary>

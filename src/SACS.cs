@@ -128,9 +128,9 @@ namespace SeriesTemporais
         /// </summary>
         public double levyFlights(int beta)
         {
-            double inverseBeta = 1 / beta;
+            double inverseBeta = 1.0 / beta;
             double ptr1 = gama(1 + beta) * Math.Sin(Math.PI * beta / 2);
-            double ptr2 = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2);
+            double ptr2 = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2.0);
             double ptr3 = ptr1 / ptr2;
             double inversePtr3 = Math.Pow(ptr3, inverseBeta);
             return inversePtr3;
@@ -153,7 +153,7 @@ namespace SeriesTemporais
                 {
                     double ptr1 = random.NextDouble() * levyFunction;
                     double ptr2 = random.NextDouble();
-                    u[c] = Math.Pow(ptr1 / Math.Abs(ptr2), 1 / beta);
+                    u[c] = Math.Pow(ptr1 / Math.Abs(ptr2), 1.0 / beta);
                     step[c] = 0.01 * maxX * u[c] * (ninhos[a].posicao[c] - melhorNinhoGlobal.posicao[c]);
                     novaPosicao[c] = ninhos[a].posicao[c] + step[c] * random.NextDouble();
                     if (novaPosicao[c] < minX)
@@ -227,16 +227,15 @@ namespace SeriesTemporais
         }
 
         /// <summary>
-        /// Normal density with mean 0.5 and sigma 0.1, evaluated at x. The result is always
-        /// positive, with a peak of about 3.99 at x = 0.5, and it falls to near 0 once x is more
-        /// than about 0.4 from 0.5.
+        /// Scales the difference x by a normal draw with mean 0.5 and sigma 0.1 (Box-Muller), so
+        /// the move keeps the sign of x and is about half its size.
         /// </summary>
         public double calcularGaussiana(double x)
         {
             double ptr = 0.5;
             double std = 0.1;
-            double twoSigmaPower = 2 * Math.Pow(std, 2);
-            double ret = 1 / Math.Sqrt(twoSigmaPower * Math.PI) * Math.Exp(-1 * Math.Pow(x - ptr, 2) / twoSigmaPower);
+            double normal = Math.Sqrt(-2 * Math.Log(1 - random.NextDouble())) * Math.Cos(2 * Math.PI * random.NextDouble());
+            double ret = x * (ptr + std * normal);
             return ret;
         }
         /// <summary>

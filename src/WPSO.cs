@@ -36,10 +36,10 @@ namespace SeriesTemporais
             this.c2 = c2;
             this.minX = funcaoObjetivo.min;
             this.maxX = funcaoObjetivo.max;
-            // The velocity is limited to [-maxX, maxX]. This is symmetric around zero regardless
-            // of minX.
-            this.minV = -1 * maxX;
-            this.maxV = maxX;
+            // The velocity bounds are symmetric, half the width of the search range. Example: minX
+            // -25 and maxX 25 give velocities in [-25, 25].
+            this.minV = -1 * (maxX - minX) / 2;
+            this.maxV = (maxX - minX) / 2;
 
             criarProblema();
         }

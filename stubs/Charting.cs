@@ -101,7 +101,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
     }
 
-    public class Chart
+    public class Chart : IDisposable
     {
         private static readonly Color[] cores = { Color.RoyalBlue, Color.OrangeRed, Color.ForestGreen, Color.DarkOrange, Color.MediumPurple };
 
@@ -115,6 +115,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         // Os pontos já são dados diretamente às séries: não há fonte de dados a ligar
         public void DataBind()
+        {
+        }
+
+        // Nada nativo fica com o gráfico: SaveImage já libera a imagem e o Graphics que usa
+        public void Dispose()
         {
         }
 

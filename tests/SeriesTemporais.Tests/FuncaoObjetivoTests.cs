@@ -33,8 +33,8 @@ namespace SeriesTemporais.Tests
             Assert.Equal((100.0 / 3 + 50 + 20 + 25) / 4, erro[2], 9);       // MAPE
             Assert.Equal(1 - 4.0 / 5, erro[3], 9);                          // R2
             Assert.Equal(25, erro[4], 9);                                   // POCID
-            Assert.Equal(1, erro[5], 9);                                    // UTHEIL
-            Assert.Equal(3 / 2.75 / 4, erro[6], 9);                         // ARV
+            Assert.Equal(3.0 / 11, erro[5], 9);                             // UTHEIL: passos reais 1, 3, 1
+            Assert.Equal(4.0 / 5 / 4, erro[6], 9);                          // ARV: todas as 4 linhas
         }
 
         [Fact]

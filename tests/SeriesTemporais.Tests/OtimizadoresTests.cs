@@ -6,7 +6,10 @@ namespace SeriesTemporais.Tests
     public class OtimizadoresTests
     {
         // Como em Projeto: arquivo 1, dimensão 4 e 30 soluções
-        static readonly FuncaoObjetivo funcaoObjetivo = new FuncaoObjetivo(new LeituraPlanilha(Planilha.Arquivo1, 1));
+        static readonly LeituraPlanilha leitura = new LeituraPlanilha(Planilha.Arquivo1, 1);
+        static readonly FuncaoObjetivo funcaoObjetivo = new FuncaoObjetivo(leitura);
+        // Um domínio todo em [-25, 0]: a velocidade dos enxames ainda vai até a metade da largura
+        static readonly FuncaoObjetivo dominioNegativo = new FuncaoObjetivo(leitura) { min = -25, max = 0 };
 
         // O sorteio não tem semente: vale para qualquer sorteio que o melhor custo nunca suba e
         // que, após 30 iterações, fique abaixo do melhor inicial
@@ -28,15 +31,23 @@ namespace SeriesTemporais.Tests
         {
             SACS sacs = new SACS(30, 4, 30, funcaoObjetivo);
             Verificar(() => sacs.melhorNinhoGlobal.fitness, sacs.iteracaoAlgoritmo);
+            // O passo diferencial é a diferença vezes um sorteio normal de média 0,5
+            Assert.Equal(0, sacs.calcularGaussiana(0));
+            Assert.InRange(sacs.calcularGaussiana(10), 1e-9, 10);
+            // Com beta = 2, sen(pi * beta / 2) = 0: o sigma de Lévy é nulo, a menos do arredondamento
+            Assert.Equal(0, sacs.levyFlights(2), 6);
 
             CuckooSearch cs = new CuckooSearch(30, 4, 30, 0.25, funcaoObjetivo);
             Verificar(() => cs.melhorNinhoGlobal.fitness, j => cs.iteracaoAlgoritmo());
+            Assert.Equal(0, cs.levyFlights(2), 6);
 
             ACO aco = new ACO(10, 30, 4, 30, funcaoObjetivo);
             Verificar(() => aco.melhorCusto, j => aco.iteracaoColonia(1.0));
 
             WPSO pso = new WPSO(30, 4, 30, 2.0, 2.0, funcaoObjetivo);
             Verificar(() => pso.melhorCusto, j => pso.iteracaoEnxame(1.2 - j / 30.0));
+            WPSO psoNegativo = new WPSO(30, 4, 30, 2.0, 2.0, dominioNegativo);
+            Verificar(() => psoNegativo.melhorCusto, j => psoNegativo.iteracaoEnxame(1.2 - j / 30.0));
         }
 
         [Fact]
@@ -70,6 +81,8 @@ namespace SeriesTemporais.Tests
         {
             PSO pso = new PSO(30, 4, 30, 0.7, 2.0, 2.0, funcaoObjetivo);
             Verificar(() => pso.melhorCusto, j => pso.iteracaoEnxame());
+            PSO psoNegativo = new PSO(30, 4, 30, 0.7, 2.0, 2.0, dominioNegativo);
+            Verificar(() => psoNegativo.melhorCusto, j => psoNegativo.iteracaoEnxame());
         }
     }
 }
