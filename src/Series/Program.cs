@@ -23,9 +23,8 @@ namespace Series
                 valores.Add(item[2]);
             }
 
-            // The second argument binds to tamanhoSazonalidade and the third to horizontePredicao.
-            // Here tempoInicio supplies the season length 4 and the value 6 supplies the horizon.
-            TestarArquivoGeral(valores, tempoInicio, tamanhoSazonalidade);
+            // The season length is 6 and tempoInicio, 4, is the forecast horizon.
+            TestarArquivoGeral(valores, tamanhoSazonalidade, tempoInicio);
         }
 
         /// <summary>
@@ -320,9 +319,9 @@ namespace Series
             for (int i = 0; i < previstos.Count; i++)
                 writer.WriteLine("F(t = " + (i + tamanhoSazonalidade) + ", a = " + a + ", b = " + b + ", c = " + c + ") = " + previstos[i]);
 
-            CompararErros(valores, previstos, writer);
+            CompararErros(valores.GetRange(tamanhoSazonalidade, valores.Count - tamanhoSazonalidade), previstos, writer);
             writer.Close();
-            PlotarGrafico(valores, previstos, a, 2, b, c, tamanhoSazonalidade, horizontePredicao);
+            PlotarGrafico(valores, previstos, a, modelo ? 2 : 3, b, c, tamanhoSazonalidade, horizontePredicao);
         }
 
         public void TestarArquivoGeral(List<double> valores, int tamanhoSazonalidade, int horizontePredicao)
@@ -420,7 +419,7 @@ namespace Series
                                 previstos2.Add(previsao);
                                 writer2.WriteLine("F(t = " + (t + m) + ", a = " + a + ", b = " + b + ", c = " + c + ") = " + previsao);
                             }
-                            CompararErros(valores, previstos2, writer2);
+                            CompararErros(valores.GetRange(tamanhoSazonalidade, valores.Count - tamanhoSazonalidade), previstos2, writer2);
                             PlotarGrafico(valores, previstos2, a, 2, b, c, tamanhoSazonalidade, horizontePredicao);
                             previstos2 = new List<double>();
                         }
@@ -441,7 +440,7 @@ namespace Series
                                 previstos3.Add(previsao);
                                 writer3.WriteLine("F(t = " + (t + m) + ", a = " + a + ", b = " + b + ", c = " + c + ") = " + previsao);
                             }
-                            CompararErros(valores, previstos3, writer3);
+                            CompararErros(valores.GetRange(tamanhoSazonalidade, valores.Count - tamanhoSazonalidade), previstos3, writer3);
                             PlotarGrafico(valores, previstos3, a, 3, b, c, tamanhoSazonalidade, horizontePredicao);
                             previstos3 = new List<double>();
                         }
@@ -513,7 +512,7 @@ namespace Series
                     Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t]));
                 }
                 for (int m = 0; m < horizontePredicao; m++)
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t + m]));
+                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t + m, valoresPrevistos[t + m]));
 
                 Chart1.DataBind();
                 Chart1.Visible = true;
@@ -532,13 +531,19 @@ namespace Series
                     else
                         Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t-tamanhoSazonalidade.Value]));
                 }
-                for (int m = 0; m < horizontePredicao - tamanhoSazonalidade; m++)
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t + m]));
+                for (int m = 0; m < horizontePredicao; m++)
+                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t + m, valoresPrevistos[t - tamanhoSazonalidade.Value + m]));
 
                 Chart1.DataBind();
                 Chart1.Visible = true;
                 Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ", b = " + b + ", c = " + c + ").png", System.Windows.Forms.DataVisualization.Charting.ChartImageFormat.Png);
             }
+
+            // The grid draws thousands of charts: release each one and its fonts once saved.
+            Chart1.Titles[0].Font.Dispose();
+            Chart1.ChartAreas[0].AxisX.TitleFont.Dispose();
+            Chart1.ChartAreas[0].AxisY.TitleFont.Dispose();
+            Chart1.Dispose();
         }
 
         /// <summary>
@@ -654,12 +659,12 @@ namespace Series
             for (int t = 1; t < reais.Count; t++)
             {
                 double previstoT = previstos[t];
-                double previsto1 = previstos[t - 1];
+                double real1 = reais[t - 1];
                 double realT = reais[t];
                 numerador += Math.Pow(realT - previstoT, 2);
-                // The denominator is the squared change between consecutive forecasts, so a flat
-                // forecast gives a zero denominator and Infinity or NaN.
-                denominador += Math.Pow(previstoT - previsto1, 2);
+                // The denominator is the squared change between consecutive real values, so a flat
+                // series gives a zero denominator and Infinity or NaN.
+                denominador += Math.Pow(realT - real1, 2);
             }
             Uth = numerador / denominador;
             return Uth;
@@ -669,14 +674,14 @@ namespace Series
         {
             double ARV, numerador = 0, denominador = 0;
             double media = GetMedia(reais);
-            for (int t = 1; t < reais.Count; t++)
+            for (int t = 0; t < reais.Count; t++)
             {
                 double previstoT = previstos[t];
                 double realT = reais[t];
                 numerador += Math.Pow(previstoT - realT, 2);
                 denominador += Math.Pow(previstoT - media, 2);
             }
-            // Sums from t = 1, then divides the ratio by Count as well.
+            // Sums over every pair, then divides the ratio by Count as well.
             ARV = numerador / denominador / reais.Count;
             return ARV;
         }

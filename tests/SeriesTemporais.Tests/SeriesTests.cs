@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -34,6 +35,40 @@ namespace SeriesTemporais.Tests
             Assert.Equal(25.51732501055744, Prever("PrevisaoAlisamentoExponencialSazonal", sazonal, 8, 1, 4, 0.5, 0.5, 0.5, true), 9);
         }
 
+        // Onde a linha real termina, em fração da extensão da linha prevista, na área do gráfico
+        static double FimDosReais(string arquivo)
+        {
+            using (Bitmap imagem = new Bitmap(arquivo))
+            {
+                int inicio = imagem.Width, fimReal = 0, fimPrevisto = 0;
+                for (int x = 0; x < 880; x++)
+                    for (int y = 0; y < imagem.Height; y++)
+                    {
+                        int cor = imagem.GetPixel(x, y).ToArgb();
+                        if (cor == Color.RoyalBlue.ToArgb())
+                            fimReal = x;
+                        else if (cor == Color.OrangeRed.ToArgb())
+                        {
+                            inicio = Math.Min(inicio, x);
+                            fimPrevisto = x;
+                        }
+                    }
+                return (double)(fimReal - inicio) / (fimPrevisto - inicio);
+            }
+        }
+
+        [Fact]
+        public void CompararErrosMedeAsPrevisoesContraOsReais()
+        {
+            // Os reais e previstos do teste de FuncaoObjetivo: Theil 3 / 11 e ARV 4 / 5 / 4
+            StringWriter texto = new StringWriter();
+            tipo.GetMethod("CompararErros").Invoke(FormatterServices.GetUninitializedObject(tipo),
+                new object[] { new List<double> { 3, 2, 5, 4 }, new List<double> { 2, 3, 4, 5 }, texto });
+
+            Assert.Contains("UTHEIL = " + 3.0 / 11 + Environment.NewLine, texto.ToString());
+            Assert.Contains("ARV = " + 4.0 / 5 / 4 + Environment.NewLine, texto.ToString());
+        }
+
         [Fact]
         public void ConstrutorEscreveAsPrevisoesEOsGraficosDeCadaModelo()
         {
@@ -51,6 +86,18 @@ namespace SeriesTemporais.Tests
                 Assert.Contains("A(t = 13) = 28", texto);
                 Assert.Contains("MSE = ", texto);
             }
+            // Estação de 6 (a primeira previsão sazonal é a de t = 6) e horizonte de 4 (t = 14 a 17)
+            foreach (string modelo in new[] { "Sazonal Multiplicativo", "Sazonal Aditivo" })
+            {
+                string texto = File.ReadAllText(Path.Combine(pasta, @"...\...\Files\" + modelo + ".txt"));
+                Assert.Contains("F(t = 6, a = 0, b = 0, c = 0) = ", texto);
+                Assert.DoesNotContain("F(t = 5, ", texto);
+                Assert.Contains("F(t = 17, a = 0, b = 0, c = 0) = ", texto);
+                Assert.DoesNotContain("F(t = 18, ", texto);
+            }
+            // As 4 previsões do horizonte seguem a linha real, que para em t = 13 de 17
+            Assert.InRange(FimDosReais(Path.Combine(pasta, @"...\...\Images\Chart Linear (a = 0, b = 0).png")), 0.7, 0.82);
+            Assert.InRange(FimDosReais(Path.Combine(pasta, @"...\...\Images\Chart Sazonal Aditivo (a = 0, b = 0, c = 0).png")), 0.7, 0.82);
             string[] graficos = Directory.GetFiles(pasta, "*Chart *.png");
             Assert.Equal(11, graficos.Count(g => g.Contains("Simples")));
             Assert.Equal(121, graficos.Count(g => g.Contains("Linear")));
