@@ -85,15 +85,14 @@ namespace SeriesTemporais.Tests
                 string texto = File.ReadAllText(Path.Combine(pasta, @"...\...\Files\" + modelo + ".txt"));
                 Assert.Contains("A(t = 13) = 28", texto);
                 Assert.Contains("MSE = ", texto);
-            }
-            // Estação de 6 (a primeira previsão sazonal é a de t = 6) e horizonte de 4 (t = 14 a 17)
-            foreach (string modelo in new[] { "Sazonal Multiplicativo", "Sazonal Aditivo" })
-            {
-                string texto = File.ReadAllText(Path.Combine(pasta, @"...\...\Files\" + modelo + ".txt"));
-                Assert.Contains("F(t = 6, a = 0, b = 0, c = 0) = ", texto);
-                Assert.DoesNotContain("F(t = 5, ", texto);
-                Assert.Contains("F(t = 17, a = 0, b = 0, c = 0) = ", texto);
-                Assert.DoesNotContain("F(t = 18, ", texto);
+                // Estação de 6 (a primeira previsão sazonal é a de t = 6) e horizonte de 4 (t = 14 a 17)
+                if (modelo.StartsWith("Sazonal"))
+                {
+                    Assert.Contains("F(t = 6, a = 0, b = 0, c = 0) = ", texto);
+                    Assert.DoesNotContain("F(t = 5, ", texto);
+                    Assert.Contains("F(t = 17, a = 0, b = 0, c = 0) = ", texto);
+                    Assert.DoesNotContain("F(t = 18, ", texto);
+                }
             }
             // As 4 previsões do horizonte seguem a linha real, que para em t = 13 de 17
             Assert.InRange(FimDosReais(Path.Combine(pasta, @"...\...\Images\Chart Linear (a = 0, b = 0).png")), 0.7, 0.82);
