@@ -148,8 +148,7 @@ namespace SeriesTemporais
             double soma = 0;
             foreach (var erro in erros)
             {
-                var valorAbsoluto = (double)erro;
-                soma += Math.Pow(valorAbsoluto, 2);
+                soma += Math.Pow(erro, 2);
             }
             return soma / erros.Count;
         }
@@ -159,8 +158,7 @@ namespace SeriesTemporais
             double soma = 0;
             foreach (var erro in erros)
             {
-                var valorAbsoluto = (double)erro;
-                soma += Math.Abs(valorAbsoluto);
+                soma += Math.Abs(erro);
             }
             return soma / erros.Count;
         }
@@ -263,8 +261,7 @@ namespace SeriesTemporais
             double soma = 0;
             foreach (var valor in valores)
             {
-                var val = (double)valor;
-                soma += val;
+                soma += valor;
             }
             return soma / valores.Count;
         }

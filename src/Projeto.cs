@@ -136,10 +136,9 @@ namespace SeriesTemporais
                 // call must stay before this loop.
                 foreach (double valor in funcaoObjetivo.valoresPrevistos)
                 {
-                    double v = (double)valor;
                     // Numbers are written with the current culture's format. Each run gives one
                     // line of values, each followed by "; ", including the last.
-                    txtPrevisoes.Write(v + "; ");
+                    txtPrevisoes.Write(valor + "; ");
                 }
 
                 txtPrevisoes.WriteLine();
@@ -198,8 +197,7 @@ namespace SeriesTemporais
 
                 foreach (double valor in funcaoObjetivo.valoresPrevistos)
                 {
-                    double v = (double)valor;
-                    txtPrevisoes.Write(v + "; ");
+                    txtPrevisoes.Write(valor + "; ");
                 }
 
                 txtPrevisoes.WriteLine();
@@ -300,8 +298,7 @@ namespace SeriesTemporais
 
                 foreach (double valor in funcaoObjetivo.valoresPrevistos)
                 {
-                    double v = (double)valor;
-                    txtPrevisoes.Write(v + "; ");
+                    txtPrevisoes.Write(valor + "; ");
                 }
 
                 txtPrevisoes.WriteLine();
@@ -362,8 +359,7 @@ namespace SeriesTemporais
 
                 foreach (double valor in funcaoObjetivo.valoresPrevistos)
                 {
-                    double v = (double)valor;
-                    txtPrevisoes.Write(v + "; ");
+                    txtPrevisoes.Write(valor + "; ");
                 }
 
                 txtPrevisoes.WriteLine();
@@ -420,8 +416,7 @@ namespace SeriesTemporais
 
                 foreach (double valor in funcaoObjetivo.valoresPrevistos)
                 {
-                    double v = (double)valor;
-                    txtPrevisoes.Write(v + "; ");
+                    txtPrevisoes.Write(valor + "; ");
                 }
 
                 txtPrevisoes.WriteLine();
@@ -588,8 +583,8 @@ namespace SeriesTemporais
             // as valoresReais.
             for (int i = 0; i < valoresReais.Count; i++)
             {
-                graficoErroAlgoritmo.Series[0].Points.Add(new DataPoint((double)i, valoresReais[i]));
-                graficoErroAlgoritmo.Series[1].Points.Add(new DataPoint((double)i, valoresPrevistos[i]));
+                graficoErroAlgoritmo.Series[0].Points.Add(new DataPoint(i, valoresReais[i]));
+                graficoErroAlgoritmo.Series[1].Points.Add(new DataPoint(i, valoresPrevistos[i]));
             }
             graficoErroAlgoritmo.DataBind();
 
@@ -656,7 +651,7 @@ namespace SeriesTemporais
 
                 for (int j = 0; j < valores[i].Count; j++)
                 {
-                    graficoConvergenciaAlgoritmo.Series[i].Points.Add(new DataPoint((double)j, valores[i][j]));
+                    graficoConvergenciaAlgoritmo.Series[i].Points.Add(new DataPoint(j, valores[i][j]));
                 }
             }
             graficoConvergenciaAlgoritmo.DataBind();
@@ -732,7 +727,7 @@ namespace SeriesTemporais
         [STAThread]
         static void Main()
         {
-            Projeto c = new Projeto();
+            new Projeto();
         }
 
         #endregion
