@@ -11,7 +11,7 @@ namespace Series
 
         public SeriesTemporais()
         {
-            int tempoInicio = 4;
+            int horizontePredicao = 4;
             int tamanhoSazonalidade = 6;
             string pathFile = @"D:\Usuario\Projetos_Visual_Studio_2012\SeriesTemporais\SeriesTemporais\Files\Dados2.xlsx";
             global::SeriesTemporais.LeituraPlanilha l = new global::SeriesTemporais.LeituraPlanilha(pathFile, 2);
@@ -23,8 +23,7 @@ namespace Series
                 valores.Add(item[2]);
             }
 
-            // The season length is 6 and tempoInicio, 4, is the forecast horizon.
-            TestarArquivoGeral(valores, tamanhoSazonalidade, tempoInicio);
+            TestarArquivoGeral(valores, tamanhoSazonalidade, horizontePredicao);
         }
 
         /// <summary>
@@ -112,8 +111,7 @@ namespace Series
             double Gt = GetTrendSlope(V, t, a, b);
             // m-step-ahead forecast: level + m * slope. Example: Ft = 100, Gt = 5, m = 3 gives
             // 115.
-            double Ftm = Ft + m * Gt;
-            return Ftm;
+            return Ft + m * Gt;
         }
 
         public double ValorInicialTrendLevel(List<double> V, int l)
@@ -655,7 +653,7 @@ namespace Series
         //Desigualdade de Theil
         public double UTHEIL(List<double> reais, List<double> previstos)
         {
-            double Uth, numerador = 0, denominador = 0;
+            double numerador = 0, denominador = 0;
             for (int t = 1; t < reais.Count; t++)
             {
                 double previstoT = previstos[t];
@@ -666,13 +664,12 @@ namespace Series
                 // series gives a zero denominator and Infinity or NaN.
                 denominador += Math.Pow(realT - real1, 2);
             }
-            Uth = numerador / denominador;
-            return Uth;
+            return numerador / denominador;
         }
 
         public double ARV(List<double> reais, List<double> previstos)
         {
-            double ARV, numerador = 0, denominador = 0;
+            double numerador = 0, denominador = 0;
             double media = GetMedia(reais);
             for (int t = 0; t < reais.Count; t++)
             {
@@ -682,14 +679,13 @@ namespace Series
                 denominador += Math.Pow(previstoT - media, 2);
             }
             // Sums over every pair, then divides the ratio by Count as well.
-            ARV = numerador / denominador / reais.Count;
-            return ARV;
+            return numerador / denominador / reais.Count;
         }
 
         [STAThread]
         static void Main()
         {
-            SeriesTemporais s = new SeriesTemporais();
+            new SeriesTemporais();
         }
     }
 }
