@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms.DataVisualization.Charting;
+using SeriesTemporais;
 
 namespace Series
 {
@@ -14,7 +18,7 @@ namespace Series
             int horizontePredicao = 4;
             int tamanhoSazonalidade = 6;
             string pathFile = @"D:\Usuario\Projetos_Visual_Studio_2012\SeriesTemporais\SeriesTemporais\Files\Dados2.xlsx";
-            global::SeriesTemporais.LeituraPlanilha l = new global::SeriesTemporais.LeituraPlanilha(pathFile, 2);
+            LeituraPlanilha l = new LeituraPlanilha(pathFile, 2);
             List<List<double>> lista = l.valoresTreinamentoSerieTemporal;
             List<double> valores = new List<double>();
             foreach (List<double> item in lista)
@@ -289,7 +293,7 @@ namespace Series
 
         public void TestarArquivoSazonalWinters(List<double> valores, double a, double b, double c, bool modelo, int tamanhoSazonalidade, int horizontePredicao)
         {
-            System.IO.TextWriter writer = new System.IO.StreamWriter(@"...\...\Files\Sazonal.txt");
+            TextWriter writer = new StreamWriter(@"...\...\Files\Sazonal.txt");
             List<double> previstos = new List<double>();
             
             writer.WriteLine("\n############################ Real ############################\n");
@@ -324,10 +328,10 @@ namespace Series
 
         public void TestarArquivoGeral(List<double> valores, int tamanhoSazonalidade, int horizontePredicao)
         {
-            System.IO.TextWriter writer = new System.IO.StreamWriter(@"...\...\Files\Simples.txt");
-            System.IO.TextWriter writer1 = new System.IO.StreamWriter(@"...\...\Files\Linear.txt");
-            System.IO.TextWriter writer2 = new System.IO.StreamWriter(@"...\...\Files\Sazonal Multiplicativo.txt");
-            System.IO.TextWriter writer3 = new System.IO.StreamWriter(@"...\...\Files\Sazonal Aditivo.txt");
+            TextWriter writer = new StreamWriter(@"...\...\Files\Simples.txt");
+            TextWriter writer1 = new StreamWriter(@"...\...\Files\Linear.txt");
+            TextWriter writer2 = new StreamWriter(@"...\...\Files\Sazonal Multiplicativo.txt");
+            TextWriter writer3 = new StreamWriter(@"...\...\Files\Sazonal Aditivo.txt");
             List<double> previstos = new List<double>();
             List<double> previstos1 = new List<double>();
             List<double> previstos2 = new List<double>();
@@ -453,34 +457,34 @@ namespace Series
 
         public void PlotarGrafico(List<double> valoresReais, List<double> valoresPrevistos, double a, int tipo, double? b = null, double? c = null, int? tamanhoSazonalidade = null, int? horizontePredicao = null)
         {
-            System.Windows.Forms.DataVisualization.Charting.Chart Chart1 = new System.Windows.Forms.DataVisualization.Charting.Chart();
+            Chart Chart1 = new Chart();
             string modelo = tipo == 0 ? "Simples" : tipo == 1 ? "Linear" : tipo == 2 ? "Sazonal Multiplicativo" : "Sazonal Aditivo";
 
             Chart1.Titles.Add("Previsão de Séries Temporais - " + modelo);
-            Chart1.Titles[0].Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 18, System.Drawing.FontStyle.Bold);
+            Chart1.Titles[0].Font = new Font(FontFamily.GenericSansSerif, 18, FontStyle.Bold);
             Chart1.Width = 1000;
             Chart1.Height = 500;
 
-            Chart1.ChartAreas.Add(new System.Windows.Forms.DataVisualization.Charting.ChartArea());
+            Chart1.ChartAreas.Add(new ChartArea());
             Chart1.ChartAreas[0].AxisX.Title = "Tempo";
-            Chart1.ChartAreas[0].AxisX.TitleFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Bold);
+            Chart1.ChartAreas[0].AxisX.TitleFont = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Bold);
             Chart1.ChartAreas[0].AxisX.Interval = 1;
             Chart1.ChartAreas[0].AxisX.Minimum = 0;
             Chart1.ChartAreas[0].AxisY.Title = "Valor";
-            Chart1.ChartAreas[0].AxisY.TitleFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Bold);
+            Chart1.ChartAreas[0].AxisY.TitleFont = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Bold);
 
             Chart1.Legends.Add("Legenda");
             Chart1.Legends[0].Title = "Legenda";
-            Chart1.Legends[0].Alignment = System.Drawing.StringAlignment.Center;
-            Chart1.Legends[0].Docking = System.Windows.Forms.DataVisualization.Charting.Docking.Right;
+            Chart1.Legends[0].Alignment = StringAlignment.Center;
+            Chart1.Legends[0].Docking = Docking.Right;
 
             Chart1.Series.Add("Real");
-            Chart1.Series[0].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
+            Chart1.Series[0].ChartType = SeriesChartType.Line;
             Chart1.Series[0].LegendText = "Real";
             Chart1.Series[0].IsVisibleInLegend = true;
 
             Chart1.Series.Add("Previsão");
-            Chart1.Series[1].ChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
+            Chart1.Series[1].ChartType = SeriesChartType.Line;
             Chart1.Series[1].LegendText = "Previsão";
             Chart1.Series[1].IsVisibleInLegend = true;
 
@@ -489,52 +493,52 @@ namespace Series
                 int t;
                 for (t = 0; t < valoresReais.Count; t++)
                 {
-                    Chart1.Series[0].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresReais[t]));
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t]));
+                    Chart1.Series[0].Points.Add(new DataPoint(t, valoresReais[t]));
+                    Chart1.Series[1].Points.Add(new DataPoint(t, valoresPrevistos[t]));
                 }
 
                 // Plots the extra next-period forecast that the simple loop produces at index
                 // Count.
-                Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t]));
+                Chart1.Series[1].Points.Add(new DataPoint(t, valoresPrevistos[t]));
 
                 Chart1.DataBind();
                 Chart1.Visible = true;
-                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ").png", System.Windows.Forms.DataVisualization.Charting.ChartImageFormat.Png);
+                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ").png", ChartImageFormat.Png);
             }
             else if (tipo == 1)
             {
                 int t;
                 for (t = 0; t < valoresReais.Count; t++)
                 {
-                    Chart1.Series[0].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresReais[t]));
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t]));
+                    Chart1.Series[0].Points.Add(new DataPoint(t, valoresReais[t]));
+                    Chart1.Series[1].Points.Add(new DataPoint(t, valoresPrevistos[t]));
                 }
                 for (int m = 0; m < horizontePredicao; m++)
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t + m, valoresPrevistos[t + m]));
+                    Chart1.Series[1].Points.Add(new DataPoint(t + m, valoresPrevistos[t + m]));
 
                 Chart1.DataBind();
                 Chart1.Visible = true;
-                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ", b = " + b + ").png", System.Windows.Forms.DataVisualization.Charting.ChartImageFormat.Png);
+                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ", b = " + b + ").png", ChartImageFormat.Png);
             }
             else if (tipo == 2 || tipo == 3)
             {
                 int t;
                 for (t = 0; t < valoresReais.Count; t++)
                 {
-                    Chart1.Series[0].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresReais[t]));
+                    Chart1.Series[0].Points.Add(new DataPoint(t, valoresReais[t]));
                     // For seasonal charts the first season shows the real values, because the
                     // forecasts begin at index tamanhoSazonalidade.
                     if (t < tamanhoSazonalidade)
-                        Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresReais[t]));
+                        Chart1.Series[1].Points.Add(new DataPoint(t, valoresReais[t]));
                     else
-                        Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t, valoresPrevistos[t-tamanhoSazonalidade.Value]));
+                        Chart1.Series[1].Points.Add(new DataPoint(t, valoresPrevistos[t-tamanhoSazonalidade.Value]));
                 }
                 for (int m = 0; m < horizontePredicao; m++)
-                    Chart1.Series[1].Points.Add(new System.Windows.Forms.DataVisualization.Charting.DataPoint(t + m, valoresPrevistos[t - tamanhoSazonalidade.Value + m]));
+                    Chart1.Series[1].Points.Add(new DataPoint(t + m, valoresPrevistos[t - tamanhoSazonalidade.Value + m]));
 
                 Chart1.DataBind();
                 Chart1.Visible = true;
-                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ", b = " + b + ", c = " + c + ").png", System.Windows.Forms.DataVisualization.Charting.ChartImageFormat.Png);
+                Chart1.SaveImage(@"...\...\Images\Chart " + modelo + " (a = " + a + ", b = " + b + ", c = " + c + ").png", ChartImageFormat.Png);
             }
 
             // The grid draws thousands of charts: release each one and its fonts once saved.
@@ -548,7 +552,7 @@ namespace Series
         /// Errors are paired by index from 0 over reais.Count, so previstos must hold at least that
         /// many entries. An empty reais list divides by zero and gives NaN.
         /// </summary>
-        public void CompararErros(List<double> reais, List<double> previstos, System.IO.TextWriter writer)
+        public void CompararErros(List<double> reais, List<double> previstos, TextWriter writer)
         {
             List<double> erros = GetErros(reais, previstos);
             double media = GetMedia(reais);
