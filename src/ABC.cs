@@ -102,20 +102,20 @@ namespace SeriesTemporais
         public void iniciarFonteComida(int indice)
         {
             //Gerar valores randomicos para a pontuação
-            double[] randomHoursIndexes = new double[this.numeroDimensoes];
+            double[] posicao = new double[this.numeroDimensoes];
 
             for (int i = 0; i < this.numeroDimensoes; i++)
             {
-                randomHoursIndexes[i] = ((this.maxX - this.minX) * random.NextDouble()) + this.minX;
+                posicao[i] = ((this.maxX - this.minX) * random.NextDouble()) + this.minX;
             }
 
             //Calcular a função objetivo (para calcular o FITNESS DE PROBABILIDADE)
-            double resultado = funcaoObjetivo.calcularValorFuncaoObjetivo(randomHoursIndexes);
+            double resultado = funcaoObjetivo.calcularValorFuncaoObjetivo(posicao);
 
             //Calcular o fitness
             double fitness = calcularFitness(resultado);
 
-            this.fontesComida[indice] = new FonteComida(randomHoursIndexes, resultado, fitness, 0, 0);
+            this.fontesComida[indice] = new FonteComida(posicao, resultado, fitness, 0, 0);
         }
 
         //Metodo que retorna o fitness com base no valor da funcao objetivo

@@ -88,17 +88,17 @@ namespace SeriesTemporais
         public void iniciarSolucao(int indice)
         {
             //Gerar valores randomicos para a solucao
-            double[] randomHoursIndexes = new double[numeroDimensoes];
+            double[] posicao = new double[numeroDimensoes];
 
             for (int j = 0; j < numeroDimensoes; j++)
             {
-                randomHoursIndexes[j] = ((this.maxX - this.minX) * random.NextDouble()) + this.minX;
+                posicao[j] = ((this.maxX - this.minX) * random.NextDouble()) + this.minX;
             }
 
             //Calcular o fitness da solucao
-            double resultado = funcaoObjetivo.calcularValorFuncaoObjetivo(randomHoursIndexes);
+            double resultado = funcaoObjetivo.calcularValorFuncaoObjetivo(posicao);
 
-            solucoes[indice] = new Formiga(randomHoursIndexes, resultado);
+            solucoes[indice] = new Formiga(posicao, resultado);
         }
 
         //Metodo que inicializa todas as formigas
