@@ -123,11 +123,9 @@ namespace SeriesTemporais
         public double levyFlights(int beta)
         {
             double inverseBeta = 1.0 / beta;
-            double ptr1 = gama(1 + beta) * Math.Sin(Math.PI * beta / 2);
-            double ptr2 = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2.0);
-            double ptr3 = ptr1 / ptr2;
-            double inversePtr3 = Math.Pow(ptr3, inverseBeta);
-            return inversePtr3;
+            double numerador = gama(1 + beta) * Math.Sin(Math.PI * beta / 2);
+            double denominador = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2.0);
+            return Math.Pow(numerador / denominador, inverseBeta);
         }
         /// <summary>
         /// Executa a step equation para cada ninho de forma aleatoria
@@ -146,9 +144,9 @@ namespace SeriesTemporais
 
                 for (int c = 0; c < dimensoes; c++)
                 {
-                    double ptr1 = random.NextDouble()*levyFunction;
-                    double ptr2 = random.NextDouble();
-                    u[c] = Math.Pow(ptr1 / Math.Abs(ptr2), 1.0 / beta);
+                    double numerador = random.NextDouble() * levyFunction;
+                    double denominador = random.NextDouble();
+                    u[c] = Math.Pow(numerador / Math.Abs(denominador), 1.0 / beta);
                     // The step is proportional to the distance from the global best, so the best
                     // nest itself gets a zero step and does not move in this phase.
                     step[c] = 0.01 * maxX * u[c] * ( ninhos[a].posicao[c] - melhorNinhoGlobal.posicao[c] );

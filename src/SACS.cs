@@ -129,11 +129,9 @@ namespace SeriesTemporais
         public double levyFlights(int beta)
         {
             double inverseBeta = 1.0 / beta;
-            double ptr1 = gama(1 + beta) * Math.Sin(Math.PI * beta / 2);
-            double ptr2 = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2.0);
-            double ptr3 = ptr1 / ptr2;
-            double inversePtr3 = Math.Pow(ptr3, inverseBeta);
-            return inversePtr3;
+            double numerador = gama(1 + beta) * Math.Sin(Math.PI * beta / 2);
+            double denominador = Math.Pow(gama((1 + beta) / 2) * beta * 2, (beta - 1) / 2.0);
+            return Math.Pow(numerador / denominador, inverseBeta);
         }
         /// <summary>
         /// Executa a step equation para cada ninho de forma aleatoria
@@ -151,9 +149,9 @@ namespace SeriesTemporais
 
                 for (int c = 0; c < dimensoes; c++)
                 {
-                    double ptr1 = random.NextDouble() * levyFunction;
-                    double ptr2 = random.NextDouble();
-                    u[c] = Math.Pow(ptr1 / Math.Abs(ptr2), 1.0 / beta);
+                    double numerador = random.NextDouble() * levyFunction;
+                    double denominador = random.NextDouble();
+                    u[c] = Math.Pow(numerador / Math.Abs(denominador), 1.0 / beta);
                     step[c] = 0.01 * maxX * u[c] * (ninhos[a].posicao[c] - melhorNinhoGlobal.posicao[c]);
                     novaPosicao[c] = ninhos[a].posicao[c] + step[c] * random.NextDouble();
                     if (novaPosicao[c] < minX)
@@ -192,7 +190,7 @@ namespace SeriesTemporais
                     // The probability of the move around the global best grows linearly with the
                     // iteration. At iteracao = 0 it is almost never chosen, and at numeroIteracoes
                     // - 1 with 100 iterations it is chosen about 99% of the time.
-                    if (random.NextDouble() >= 1- ( (double)iteracao / (double)numeroIteracoes) )
+                    if (random.NextDouble() >= 1- ( (double)iteracao / numeroIteracoes) )
                     {
                         double xrj4 = ninhos[randPerm[3]].posicao[c];
                         novaPosicao[c] = melhorNinhoGlobal.posicao[c] + calcularGaussiana(xrj1 - xrj2 + xrj3 - xrj4);
@@ -232,11 +230,10 @@ namespace SeriesTemporais
         /// </summary>
         public double calcularGaussiana(double x)
         {
-            double ptr = 0.5;
+            double media = 0.5;
             double std = 0.1;
             double normal = Math.Sqrt(-2 * Math.Log(1 - random.NextDouble())) * Math.Cos(2 * Math.PI * random.NextDouble());
-            double ret = x * (ptr + std * normal);
-            return ret;
+            return x * (media + std * normal);
         }
         /// <summary>
         /// Substitui os piores ninhos por soluções aleatorias
