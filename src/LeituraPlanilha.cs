@@ -57,7 +57,7 @@ namespace SeriesTemporais
                     for (int i = j; i + k <= totalRegistros; i += k)
                     {
                         double vento = 0;
-                        double horas = 0;
+                        double potencia = 0;
 
                         for (int l = i; l < i + k; l++)
                         {
@@ -65,22 +65,22 @@ namespace SeriesTemporais
                             // The casts require the cells to come back as double. Any other cell
                             // type throws, and the error is logged below.
                             vento += (double)row[1] / 1000;
-                            horas += (double)row[4] / 1000;
+                            potencia += (double)row[4] / 1000;
                         }
 
                         vento /= k;
-                        horas /= k;
+                        potencia /= k;
 
                         // Se estiver dentro da faixa dos grupos de treinamento
                         if (contadorRegistrosTreinamento < maxRegistrosTreinamento)
                         {
                             // Groups with a mean power below 1 are dropped and not counted, so the
                             // limits count accepted groups, not rows read.
-                            if (horas >= 1)
+                            if (potencia >= 1)
                             {
                                 List<double> valores = new List<double>();
                                 valores.Add(vento);
-                                valores.Add(horas);
+                                valores.Add(potencia);
                                 this.valoresTreinamentoSerieTemporal.Add(valores);
                                 contadorRegistrosTreinamento++;
                             }
@@ -88,11 +88,11 @@ namespace SeriesTemporais
                         // Se estiver dentro da faixa dos grupos de teste
                         else if (contadorRegistrosAvaliacao < maxRegistrosAvaliacao)
                         {
-                            if (horas >= 1)
+                            if (potencia >= 1)
                             {
                                 List<double> valores = new List<double>();
                                 valores.Add(vento);
-                                valores.Add(horas);
+                                valores.Add(potencia);
                                 this.valoresTesteSerieTemporal.Add(valores);
                                 contadorRegistrosAvaliacao++;
                             }
